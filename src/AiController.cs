@@ -426,7 +426,7 @@ public class AiController : MonoBehaviour {
     {
         // Both AI factions pass this test; only neutral lands and the player's own are excluded.
         if (country.GetComponent<LandObject>().landState != LandState.neutral && 
-            country.GetComponent<LandObject>().landState != LandState.mine ) return true;
+            country.GetComponent<LandObject>().landState != LandState.player ) return true;
         return false;
     }
 

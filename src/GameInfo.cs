@@ -33,7 +33,22 @@ public enum TutorialInProgress
 	Win,
 	Fail,
 	Replay,
-	NotStarted
+	NotStarted,
+	completed,
+	drag,
+	tap,
+	upgrade,
+	timer,
+	objective
+}
+
+[System.Serializable]
+public enum LandState
+{
+	neutral,
+	player,
+	enemy1,
+	enemy2
 }
 
 

@@ -69,7 +69,7 @@ public class GameLogic : MonoBehaviour {
             // In this level only the player's gold is set, to 30, for every non-neutral land
             // found.
             if (Application.loadedLevel == 4) {
-                Treasury.setupGold(LandState.mine.ToString(), 30);
+                Treasury.setupGold(LandState.player.ToString(), 30);
                 continue;
             }
             // setupGold is called once per land of a state, so states holding several lands call
@@ -178,7 +178,7 @@ public class GameLogic : MonoBehaviour {
 
         //show the upgrade menu tip if and only if the user has enough gold for upgrade, and 
         //he is in level beyond 4 (discovered advance mechanic), tutorial is completed and he didnt upgrade before
-        if (Treasury.getGold(LandState.mine.ToString()) >= GameInfo.goldCountWarning
+        if (Treasury.getGold(LandState.player.ToString()) >= GameInfo.goldCountWarning
           && GameInfo.tutorialInProgress == TutorialInProgress.completed && !GameInfo.hasUpgraded
           && Application.loadedLevel > 4) {
             GameObject.Find("TutorialPanel").GetComponent<TutorialPanelController>().ShowHint(GameInfo.Strings.Labels["UpgradeMenuHint"], 1);
@@ -208,8 +208,8 @@ public class GameLogic : MonoBehaviour {
         }
 
         // Update all UI game literals here
-        globalGoldCountText.GetComponent<Text>().text = "" + Treasury.getGold(LandState.mine.ToString());
-        globalGoldCountTextShadow.GetComponent<Text>().text = "" + Treasury.getGold(LandState.mine.ToString());
+        globalGoldCountText.GetComponent<Text>().text = "" + Treasury.getGold(LandState.player.ToString());
+        globalGoldCountTextShadow.GetComponent<Text>().text = "" + Treasury.getGold(LandState.player.ToString());
 	}
 
     // Displays wining and loser menus by given argument
@@ -259,7 +259,7 @@ public class GameLogic : MonoBehaviour {
                 }
                 SoundManager.GetInstance().PlayVictorySound(gameOverMenuPanel.GetComponent<AudioSource>());
 
-                Analytics.LogEvent("Victory", Application.loadedLevelName);
+                Analytics.LogEvent("Victory", Application.loadedLevelName, string.Empty);
 
                 LeanplumSDK.Leanplum.Track(Application.loadedLevelName + " Completed");
 
@@ -290,7 +290,7 @@ public class GameLogic : MonoBehaviour {
                 }
                 SoundManager.GetInstance().PlayDefeatSound(gameOverMenuPanel.GetComponent<AudioSource>());
 
-                Analytics.LogEvent("Defeated", Application.loadedLevelName);
+                Analytics.LogEvent("Defeated", Application.loadedLevelName, string.Empty);
 
                 break;
             }

@@ -86,7 +86,7 @@ public class InputManager : MonoBehaviour {
 		if(Input.GetMouseButtonUp(0) && GameInfo.restrictMovement == false && gameLogic.upgradesDisablerButton.activeSelf == false)
 		{
 
-			if(aLandObject && aLandObject.landState == Chunk.PAWN)
+			if(aLandObject && aLandObject.landState == LandState.player)
 			{
 				// A pointer travel above 0.5 world units counts as a drag; anything shorter counts
 				// as a tap on the origin land.
@@ -115,7 +115,7 @@ public class InputManager : MonoBehaviour {
 				{
 					buttonDownTime = 0.0f;
 
-					if(aLandObject.landState == Chunk.PAWN)
+					if(aLandObject.landState == LandState.player)
 					{
 						// Loaded scenes 1 to 3 open the upgrade menu on tap only while the tap
 						// tutorial step is active; every other scene always allows it.

@@ -188,7 +188,7 @@ public class LandUpgradeManager : MonoBehaviour
             Treasury.decreaseGold(landState, GameInfo.goldPrices[goldUpgradePrice]);
             goldSpeedUpgrader.upgrade(GameInfo.goldSpeedGain[goldUpgradePrice]);
 
-            if (landObject.landState == LandOwner.player)
+            if (landObject.landState == LandState.player)
             {
                 // Only the player's upgrades play a sound and set the hasUpgraded flag.
                 Analytics.LogEvent("PlayerUpgrade", "GoldUpgrade", string.Empty);
@@ -246,7 +246,7 @@ public class LandUpgradeManager : MonoBehaviour
             Treasury.decreaseGold(landState, GameInfo.soldierSpeedPrices[soldierSpeedUpgradePrice]);
             soldierSpeedUpgrader.upgrade(GameInfo.soldierSpeedGain[soldierSpeedUpgradePrice]);
 
-            if (landObject.landState == LandOwner.player)
+            if (landObject.landState == LandState.player)
             {
                 Analytics.LogEvent("PlayerUpgrade", "SoldierUpgrade", string.Empty);
                 SoundManager.GetInstance().PlayPlayerUpgradeSound(landObject.GetComponent<AudioSource>());
@@ -302,7 +302,7 @@ public class LandUpgradeManager : MonoBehaviour
             // Unlike gold and soldier upgrades, this one does not update the tutorial panel.
             capacityUpgrader.upgrade(GameInfo.capacityGain[capacityUpgradePrice]);
 
-            if (landObject.landState == LandOwner.player)
+            if (landObject.landState == LandState.player)
             {
                 Analytics.LogEvent("PlayerUpgrade", "CapacityUpgrade", string.Empty);
                 SoundManager.GetInstance().PlayPlayerUpgradeSound(landObject.GetComponent<AudioSource>());

@@ -19,7 +19,7 @@ public class ObjectiveConquerAll : GameObjective
 		GameObject[] chunks = GameObject.FindGameObjectsWithTag("Chunk");
 		for(int i = 0; i < chunks.Length; i++){
 			LandObject land = chunks[i].GetComponent<LandObject>();
-			if(land.landState == LandState.my){
+			if(land.landState == LandState.player){
 				myLandCount++;
 			}
 		}
@@ -32,7 +32,7 @@ public class ObjectiveConquerAll : GameObjective
 		int otherLandCount = 0;
 		for(int i = 0; i < chunks.Length; i++){
 			LandObject land = chunks[i].GetComponent<LandObject>();
-			if(land.landState != LandState.my){
+			if(land.landState != LandState.player){
 				otherLandCount++;
 			}
 		}

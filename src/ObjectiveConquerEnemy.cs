@@ -18,7 +18,7 @@ public class ObjectiveConquerEnemy : GameObjective
 		GameObject[] chunks = GameObject.FindGameObjectsWithTag("Chunk");
 		for(int i = 0; i < chunks.Length; i++){
 			LandObject land = chunks[i].GetComponent<LandObject>();
-			if(land.landState == LandState.my){
+			if(land.landState == LandState.player){
 				myLandCount++;
 			}
 		}
@@ -33,7 +33,7 @@ public class ObjectiveConquerEnemy : GameObjective
 			LandObject land = chunks[i].GetComponent<LandObject>();
 			// Neutral land does not count, so the level is won once every enemy-held chunk is
 			// gone.
-			if(land.landState != LandState.my && land.landState != LandState.neutral){
+			if(land.landState != LandState.player && land.landState != LandState.neutral){
 				enemyLandCount++;
 			}
 		}

@@ -27,7 +27,7 @@ public class ObjectiveConquerOne : GameObjective
 		GameObject[] chunks = GameObject.FindGameObjectsWithTag("Chunk");
 		for(int i = 0; i < chunks.Length; i++){
 			LandObject land = chunks[i].GetComponent<LandObject>();
-			if(land.landState == LandState.my){
+			if(land.landState == LandState.player){
 				myLandCount++;
 			}
 		}
@@ -38,7 +38,7 @@ public class ObjectiveConquerOne : GameObjective
 			return;
 		}
 
-		if(targetToConquer.GetComponent<LandObject>().landState == LandState.my){
+		if(targetToConquer.GetComponent<LandObject>().landState == LandState.player){
 			isFullfilled = true;
 		}
 	}
