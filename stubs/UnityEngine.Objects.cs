@@ -299,11 +299,14 @@ namespace UnityEngine
                 Send(m, message, args);
         }
 
-        /// <summary>Clears every object, timer and key, for a fresh run in the same process.</summary>
+        /// <summary>Unloads the scene as a scene load does (what DontDestroyOnLoad keeps stays) and
+        /// clears the pending work, the input and the saved preferences, for a fresh run.</summary>
         public static void Reset()
         {
-            objects.Clear(); destroyQueue.Clear(); routines.Clear(); invokes.Clear();
-            pendingLevel = null; quitRequested = false; frameCount = 0;
+            foreach (GameObject go in objects.Where(o => !o.transform.Root().gameObject.keptOnLoad).ToList()) DestroyNow(go);
+            destroyQueue.Clear();
+            pendingLevel = null;
+            quitRequested = false;
             Input.Reset();
             PlayerPrefs.DeleteAll();
         }
