@@ -26,10 +26,10 @@ public static class Scenes
         return "Level" + level;
     }
 
-    /// <summary>Levels 1, 4, 7... conquer the target land; 2, 5, 8... conquer the enemy; 3, 6, 9...
-    /// conquer all.</summary>
+    /// <summary>The tutorial levels 1 to 4, then 7, 10, 13... conquer the target land; 5, 8, 11...
+    /// conquer the enemy; 6, 9, 12... conquer all.</summary>
     public static Type ObjectiveOf(int level) =>
-        level % 3 == 1 ? typeof(ObjectiveConquerOne) : level % 3 == 2 ? typeof(ObjectiveConquerEnemy) : typeof(ObjectiveConquerAll);
+        level <= 4 || level % 3 == 1 ? typeof(ObjectiveConquerOne) : level % 3 == 2 ? typeof(ObjectiveConquerEnemy) : typeof(ObjectiveConquerAll);
 
     static GameObject Make(string name, Transform parent, params Type[] components)
     {

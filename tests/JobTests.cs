@@ -207,7 +207,7 @@ public class JobTests : Play
     [Fact]
     public void TheTimerRunsOutAndTheLevelIsLost()
     {
-        Level(3);
+        Level(6);
         Camera.main.GetComponent<AiController>().enabled = false;
         Do("wait 125");
         Assert.Equal(Color.yellow, Find("TimerText").GetComponent<Text>().color);

@@ -192,7 +192,7 @@ public class RuleTests : Play
     [Fact]
     public void EachObjectiveIsWonByItsGoalAndLostWithNoLandLeft()
     {
-        QuietLevel(3);
+        QuietLevel(6);
         foreach (string land in new[] { "Highfort", "Northmarch", "Eastvale", "Southport", "Midland", "Riverhold" }) Own(land, LandState.player);
         Do("wait 0.1");
         Assert.False(Camera.main.GetComponent<GameObjective>().isFullfilled);
