@@ -295,7 +295,7 @@ namespace UnityEngine
         /// <summary>Sends a message, such as OnApplicationPause, to every script in the scene.</summary>
         public static void SendToAll(string message, params object[] args)
         {
-            foreach (MonoBehaviour m in objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
+            foreach (MonoBehaviour m in objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
                 Send(m, message, args);
         }
 
@@ -303,12 +303,18 @@ namespace UnityEngine
         /// clears the pending work, the input and the saved preferences, for a fresh run.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.Where(o => !o.transform.Root().gameObject.keptOnLoad).ToList()) DestroyNow(go);
+            UnloadScene();
             destroyQueue.Clear();
             pendingLevel = null;
             quitRequested = false;
             Input.Reset();
             PlayerPrefs.DeleteAll();
+        }
+
+        /// <summary>Destroys every object that DontDestroyOnLoad did not keep.</summary>
+        static void UnloadScene()
+        {
+            foreach (GameObject go in objects.Where(o => !o.transform.Root().gameObject.keptOnLoad).ToList()) DestroyNow(go);
         }
 
         static IEnumerable<MonoBehaviour> Live() =>
@@ -416,7 +422,7 @@ namespace UnityEngine
         {
             int level = pendingLevel.Value;
             pendingLevel = null;
-            foreach (GameObject go in objects.Where(o => !o.transform.Root().gameObject.keptOnLoad).ToList()) DestroyNow(go);
+            UnloadScene();
             Application.loadedLevel = level;
             building = true;
             try
