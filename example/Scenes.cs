@@ -104,6 +104,7 @@ public static class Scenes
         }
         language.languageButton = MakeButton("LanguageButton", languageMenu.transform, language.OnLanguageButtonPressed).gameObject;
         language.loading = Inactive(Make("LanguageLoading", languageMenu.transform));
+        languageMenu.GetComponent<Animator>().events["LanguageMenuFoldIn"] = "HideLanguageMenu";
 
         GameObject menus = Make("MainMenuController", null, typeof(MainMenuController));
         var controller = menus.GetComponent<MainMenuController>();

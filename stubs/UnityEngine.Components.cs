@@ -157,16 +157,24 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Whole numbers saved in memory for the run.</summary>
+    /// <summary>Whole numbers kept in one plain file beside the game (PlayerPrefs.txt, key=value a
+    /// line), as the device keeps them between launches: read at first use, written back when a
+    /// value is set or deleted and by Save.</summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, int> values = new Dictionary<string, int>();
+        static readonly string file = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
+        static Dictionary<string, int> loaded;
+
+        static Dictionary<string, int> values => loaded ??= File.Exists(file)
+            ? File.ReadAllLines(file).Select(l => l.Split('=')).Where(p => p.Length == 2)
+                .ToDictionary(p => p[0], p => int.Parse(p[1], CultureInfo.InvariantCulture))
+            : new Dictionary<string, int>();
 
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static int GetInt(string key) => values.TryGetValue(key, out int v) ? v : 0;
-        public static void SetInt(string key, int value) { values[key] = value; }
-        public static void Save() { }
-        public static void DeleteAll() { values.Clear(); }
+        public static void SetInt(string key, int value) { values[key] = value; Save(); }
+        public static void Save() { File.WriteAllLines(file, values.Select(p => p.Key + "=" + p.Value.ToString(CultureInfo.InvariantCulture))); }
+        public static void DeleteAll() { values.Clear(); Save(); }
     }
 
     public class TextAsset : Object
@@ -220,11 +228,20 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Records the state last played; the host reads it.</summary>
+    /// <summary>Records the state last played; the host reads it. A clip event that the scene set
+    /// for a state (its name and the message it sends) is sent to the object's scripts when the
+    /// state is played.</summary>
     public class Animator : Behaviour
     {
+        public readonly Dictionary<string, string> events = new Dictionary<string, string>();
         public string state { get; private set; } = "";
-        public void Play(string stateName) { state = stateName; }
+
+        public void Play(string stateName)
+        {
+            state = stateName;
+            if (events.TryGetValue(stateName, out string message))
+                foreach (MonoBehaviour m in gameObject.components.OfType<MonoBehaviour>().ToList()) Engine.Send(m, message);
+        }
     }
 
     /// <summary>Named floats, as a shader's properties.</summary>

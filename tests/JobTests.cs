@@ -74,6 +74,7 @@ public class JobTests : Play
         Assert.Equal("Willst du wirklich beenden?", GameInfo.Strings.Labels["Quit"]);
         Do("click LanguageButton", "click Flag_fr_fr", "wait 0.2");
         Assert.Equal(2, PlayerPrefs.GetInt("LIK"));
+        Assert.Equal("Flag_fr_fr", Find("LanguageButton").GetComponent<Image>().sprite.name);
         Do("click Badge1Button");
         Assert.Equal("Niveau 1", TextOf("LevelNameText"));
         GameInfo.ChangeLanguage(8);
