@@ -140,9 +140,20 @@ namespace UnityEngine
     {
         internal List<Transform> children = new List<Transform>();
         Vector3 angles;
+        Vector3 place;
 
         public Transform parent { get; internal set; }
-        public Vector3 position { get; set; }
+
+        /// <summary>Kept in world space; moving an object moves its children with it.</summary>
+        public Vector3 position
+        {
+            get => place;
+            set
+            {
+                foreach (Transform child in children) child.position += value - place;
+                place = value;
+            }
+        }
         public Vector3 localScale { get; set; } = Vector3.one;
         public int childCount => children.Count;
 
