@@ -147,18 +147,17 @@ public class AiController : MonoBehaviour {
         {
             return;
         }
-        // A value of 0 to 99 is compared with the cumulative thresholds, so a lower roll can pass
-        // both checks and upgrade capacity and soldier speed in one call.
+        // A value of 0 to 99 is compared with the cumulative thresholds, so each roll picks one of
+        // the three upgrades by its priority.
         int rand = Random.Range(0,100);
 
-        if ( rand <= upgradePriority[0] && myLand.GetComponent<LandObject>().upgradeManager.CanUpgradeCapacity() )
+        if ( rand < upgradePriority[0] && myLand.GetComponent<LandObject>().upgradeManager.CanUpgradeCapacity() )
             myLand.GetComponent<LandObject>().upgradeManager.UpgradeCapacity();
 
-        if (rand <= upgradePriority[1] && myLand.GetComponent<LandObject>().upgradeManager.CanUpgradeSoldierSpeed() )
+        if (rand >= upgradePriority[0] && rand < upgradePriority[0] + upgradePriority[1] && myLand.GetComponent<LandObject>().upgradeManager.CanUpgradeSoldierSpeed() )
             myLand.GetComponent<LandObject>().upgradeManager.UpgradeSoldierSpeed();
 
-        // Gold speed has no roll and is upgraded whenever the manager allows it.
-        if (myLand.GetComponent<LandObject>().upgradeManager.CanUpgradeGoldSpeed())
+        if (rand >= upgradePriority[0] + upgradePriority[1] && myLand.GetComponent<LandObject>().upgradeManager.CanUpgradeGoldSpeed())
             myLand.GetComponent<LandObject>().upgradeManager.UpgradeGoldSpeed();
     }
 

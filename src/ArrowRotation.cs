@@ -18,8 +18,8 @@ public class ArrowRotation : MonoBehaviour
 	{
 		if(Input.GetMouseButton(0))
 		{
-			Vector2 mouse = Input.mousePosition - transform.position;
-			Vector2 unit = startUpVector - transform.position;
+			Vector2 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position;
+			Vector2 unit = startUpVector;
 			float angle = Vector2.Angle(mouse, unit);
 			
 			// Vector2.Angle only returns 0 to 180, so the sign of the cross product chooses the

@@ -37,10 +37,10 @@ public class AttackIndicatorTest : MonoBehaviour {
 					center = hit.collider.gameObject.transform;
 				}
 				
-				// Starting a new baseline stops the first frame from jumping by the angle left
-				// over from the last drag.
+				// Starting a new baseline around the pressed land stops the first frame from
+				// jumping by the angle left over from the last drag.
 				deltaRotation = 0;
-				previousRotation = AngleBetweenPoints(transform.position, Camera.main.ScreenToWorldPoint(Input.mousePosition));
+				previousRotation = AngleBetweenPoints(center.position, Camera.main.ScreenToWorldPoint(Input.mousePosition));
 				transform.position = center.position;
 			}
 			

@@ -80,13 +80,13 @@ public class LandController : MonoBehaviour
         {
             if (soldierAccumulator >= 1)
             {
-                // A near-whole value such as 2.0 is spent in full; otherwise the fraction is
-                // carried below so no growth is lost.
+                // A near-whole value such as 2.0 is spent in full and this tick's growth starts
+                // the next; otherwise the fraction is carried below so no growth is lost.
                 if (IsInteger(soldierAccumulator) && soldierAccumulator != 0f)
                 {
                     landObject.soldierCount += (int)soldierAccumulator;
                     landObject.UpdateProperties();
-                    soldierAccumulator = 0f;
+                    soldierAccumulator = landObject.upgradeManager.soldierSpeedUpgrader.getCurrentValue() / coefficient;
                 }
                 else if (!IsInteger(soldierAccumulator) && soldierAccumulator != 0f)
                 {
@@ -145,7 +145,7 @@ public class LandController : MonoBehaviour
             {
                 string targetTreasury = landObject.landState.ToString();
                 Treasury.addGold(targetTreasury, (int)goldAccumulator);
-                goldAccumulator = 0f;
+                goldAccumulator = landObject.upgradeManager.goldSpeedUpgrader.getCurrentValue() / coefficient;
             }
             else if (!IsInteger(goldAccumulator) && goldAccumulator != 0f)
             {

@@ -350,12 +350,17 @@ public class LandUpgradeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs after every purchase, but while the panel is hidden it returns early, skipping the
-    /// castle upgrade and UpdateProperties as well. That includes enemy purchases made while the
-    /// panel is closed.
+    /// Runs after every purchase. The castle and the land's properties always follow; the shared
+    /// panel is only written while it shows this land, so enemy purchases leave it alone.
     /// </summary>
     void UpdateUI()
     {
+        // The sum of the three levels is passed in. For example capacity 2, soldier 1 and gold 0
+        // give 3.
+        UpgradeCastle(capacityUpgrader.getLvl() + soldierSpeedUpgrader.getLvl() + goldSpeedUpgrader.getLvl());
+
+        landObject.UpdateProperties();
+
         if (!shouldCheckForTreasuryUpdates)
         {
             return;
@@ -383,11 +388,6 @@ public class LandUpgradeManager : MonoBehaviour
         landUpgradesPanel.transform.GetChild(2).GetChild(0).GetChild(3).GetComponent<Text>().text
             = GameInfo.goldPrices[Mathf.Clamp(goldSpeedUpgrader.getLvl(), 0, GameInfo.goldPrices.Length - 1)].ToString();
 
-        // The sum of the three levels is passed in. For example capacity 2, soldier 1 and gold 0
-        // give 3.
-        UpgradeCastle(capacityUpgrader.getLvl() + soldierSpeedUpgrader.getLvl() + goldSpeedUpgrader.getLvl());
-
-        landObject.UpdateProperties();
         CheckForTreasuryUpdates();
     }
 

@@ -24,8 +24,11 @@ public static class Treasury
 	}
 
 	public static int getGold(string name){
-		// Throws KeyNotFoundException for an unknown name, and so do decreaseGold and
-		// hasEnoughGold.
+		// An owner with no entry yet (level 4 sets up the player's alone) holds no gold.
+		// decreaseGold and hasEnoughGold throw KeyNotFoundException for an unknown name.
+		if (!map.ContainsKey (name)) {
+			return 0;
+		}
 		return map [name];
 	}
 

@@ -156,6 +156,14 @@ public class JobTests : Play
         Assert.Equal(Color.red, home.infoText.GetComponent<Text>().color);
         Do("wait 1.2");
         Assert.InRange(home.soldierCount, 20, 29);
+        // At 10 a second each tick adds a whole soldier and whole gold, and none of it is lost.
+        GameInfo.initialSoldierSpeed = GameInfo.initialGoldSpeed = 10;
+        Level(5);
+        GameInfo.initialSoldierSpeed = GameInfo.initialGoldSpeed = 0.2f;
+        Camera.main.GetComponent<AiController>().enabled = false;
+        Do("wait 1");
+        Assert.Equal(10 + 10, Land("Westwood").soldierCount);
+        Assert.Equal(5 + 10, Treasury.getGold("player"));
     }
 
     [Fact]
@@ -191,6 +199,13 @@ public class JobTests : Play
         Assert.Equal("15", TextOf("CapacityPrice"));
         Assert.False(Find("GoldRateButton").GetComponent<Button>().interactable);
         Assert.True(Find("WestwoodCastle2").activeSelf);
+        Treasury.addGold("enemy1", 22);
+        LandUpgradeManager enemy = Land("Eastvale").upgradeManager;
+        enemy.UpgradeCapacity();
+        enemy.UpgradeSoldierSpeed();
+        enemy.UpgradeGoldSpeed();
+        Own("Eastvale", LandState.player);
+        Assert.True(Find("EastvaleCastle1").activeSelf);
         Do("click UpgradesDisablerButton");
         Assert.False(GameInfo.isPaused);
         Assert.Null(Find("UpgradesDisablerButton"));
@@ -203,6 +218,9 @@ public class JobTests : Play
         Do("wait 20");
         Assert.Contains(new[] { "Highfort", "Northmarch", "Midland", "Southport" }, n => Land(n).landState != LandState.neutral && Land(n).landState != LandState.player);
         Assert.Contains("EnemyUpgrade", Log);
+        Level(4);
+        Do("tap Westwood", "click GoldRateButton", "click SoldierRateButton", "click UpgradesDisablerButton", "wait 10");
+        Assert.DoesNotContain("KeyNotFoundException", Log);
     }
 
     [Fact]
@@ -285,11 +303,13 @@ public class JobTests : Play
         float plain = home.GetFloat("_SaturationShift");
         Pointer("Westwood", false);
         Assert.Equal(plain + 1.5f, home.GetFloat("_SaturationShift"));
-        Pointer("Westwood", true);
+        // Pressed right of the land's centre and turned to below it: a quarter turn clockwise.
+        Pointer("Westwood", true, new Vector3(1, 0, 0));
+        Pointer("Westwood", true, new Vector3(0, -1, 0));
+        Assert.Equal(270, Find("AttackIndicator").transform.eulerAngles.z, 2);
         Pointer("Southport", true);
         Assert.Equal(Find("Westwood").transform.position, Find("AttackIndicator").transform.position);
-        Assert.NotEqual(0, Find("AttackIndicator").transform.eulerAngles.z);
-        Assert.NotEqual(0, Find("Arrow").transform.eulerAngles.z);
+        Assert.Equal(180, Find("Arrow").transform.eulerAngles.z, 2);
     }
 
     [Fact]

@@ -65,9 +65,9 @@ public abstract class Play : IDisposable
         o.UpdateProperties();
     }
 
-    protected static void Pointer(string name, bool held)
+    protected static void Pointer(string name, bool held, Vector3 offset = default)
     {
-        Vector3 point = Camera.main.WorldToScreenPoint(Find(name).transform.position);
+        Vector3 point = Camera.main.WorldToScreenPoint(Find(name).transform.position + offset);
         Input.SetPointer(new Vector3(point.x, point.y, 0), held);
         Engine.Step();
     }

@@ -50,7 +50,8 @@ public class RuleTests : Play
         Assert.Equal(3, Treasury.getGold("enemy1"));
         Assert.True(Treasury.hasEnoughGold("enemy1", 3));
         Assert.False(Treasury.hasEnoughGold("enemy1", 4));
-        Assert.Throws<KeyNotFoundException>(() => Treasury.getGold("enemy2"));
+        Assert.Equal(0, Treasury.getGold("enemy2"));
+        Assert.Throws<KeyNotFoundException>(() => Treasury.decreaseGold("enemy2", 1));
     }
 
     [Fact]
