@@ -114,26 +114,26 @@ public class AiController : MonoBehaviour {
 
         // The loop below runs until it hits a neighbour, so a country with no 1 in its row of G
         // would spin forever and freeze the frame.
-        int cntry = Random.Range(0, numberOfCountries);
+        int target = Random.Range(0, numberOfCountries);
 
         //random country selected is not a neighbor - we need to have 
-        while ( G[i, cntry] != 1 )
+        while ( G[i, target] != 1 )
         {
-            cntry = Random.Range(0, numberOfCountries);
+            target = Random.Range(0, numberOfCountries);
         }
         //random country selected is already under attack - we need new soldiers to form there
-        if (isAttacking[i, cntry]) return;
+        if (isAttacking[i, target]) return;
         //we can't attack our selves
-        if (i == cntry) return;
+        if (i == target) return;
 
         // we're sending random amount of soldiers
-        GameObject cgo = GameObject.Find(countries[cntry]);
+        GameObject targetCountry = GameObject.Find(countries[target]);
         // The exclusive upper bound needs the + 1 so the whole garrison can be sent; with 5
         // soldiers the count is 1 to 5.
-        int randManny = Random.Range(1, country.GetComponent<LandObject>().soldierCount+1);
-        GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(country, country.GetComponent<LandObject>(),cgo, cgo.GetComponent<LandObject>(), true, randManny);
+        int randomSoldierCount = Random.Range(1, country.GetComponent<LandObject>().soldierCount+1);
+        GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(country, country.GetComponent<LandObject>(),targetCountry, targetCountry.GetComponent<LandObject>(), true, randomSoldierCount);
         // Marks this pair busy so neither strategy targets it again until the pair is cleared.
-        isAttacking[i, cntry] = true;
+        isAttacking[i, target] = true;
 
         //upgrading the country randomly
         UpgradeLand(country);
@@ -185,10 +185,10 @@ public class AiController : MonoBehaviour {
             if (G[i, j] == 1)
             {
                 numberOfNeighbors++;
-                GameObject cntry_j = GameObject.Find(countries[j]);
-                if ( cntry_j.GetComponent<LandObject>().landState == LandState.neutral )
+                GameObject neighborCountry = GameObject.Find(countries[j]);
+                if ( neighborCountry.GetComponent<LandObject>().landState == LandState.neutral )
                     numberOfNeutrals++;
-                else if (cntry_j.GetComponent<LandObject>().landState != country.GetComponent<LandObject>().landState)
+                else if (neighborCountry.GetComponent<LandObject>().landState != country.GetComponent<LandObject>().landState)
                     numberOfEnemies++;
             }
         }
@@ -235,18 +235,17 @@ public class AiController : MonoBehaviour {
         // direct neighbours by distance alone.
         while (q.Count != 0)
         {
-            int cn1 = q.Dequeue();
+            int current = q.Dequeue();
             for (int j = 0; j < numberOfCountries; j++)
             {
-                if (G[cn1, j] == 1)
+                if (G[current, j] == 1)
                 {
-                    int cn2 = j;
-                    if (!visited[cn2])
+                    if (!visited[j])
                     {
-                        visited[cn2] = true;
-                        q.Enqueue(cn2);
-                        distance[cn2] = distance[cn1] + 1;
-                        road[cn2] = cn1;
+                        visited[j] = true;
+                        q.Enqueue(j);
+                        distance[j] = distance[current] + 1;
+                        road[j] = current;
                     }
                 }
 
@@ -268,17 +267,17 @@ public class AiController : MonoBehaviour {
         int minSoldierCount = 1000;
 
         int j = -1;
-        for (int irl = 0; irl < numberOfCountries; irl++)
+        for (int candidate = 0; candidate < numberOfCountries; candidate++)
         {
-            if (irl == landNumb) continue;
-            if (isAttacking[landNumb,irl]) continue;
-            if (G[landNumb,irl] == 1)
+            if (candidate == landNumb) continue;
+            if (isAttacking[landNumb,candidate]) continue;
+            if (G[landNumb,candidate] == 1)
             {
-                GameObject neighborCountry = GameObject.Find(countries[irl]);
+                GameObject neighborCountry = GameObject.Find(countries[candidate]);
                 if (neighborCountry.GetComponent<LandObject>().soldierCount < minSoldierCount)
                 {
                     minSoldierCount = neighborCountry.GetComponent<LandObject>().soldierCount;
-                    j = irl;
+                    j = candidate;
                 }
             }
         }
@@ -286,10 +285,10 @@ public class AiController : MonoBehaviour {
         // soldiers before j = -1 is reached.
         if (myLand.GetComponent<LandObject>().soldierCount > minSoldierCount)
         {
-            GameObject cgoj = GameObject.Find(countries[j]);
+            GameObject targetCountry = GameObject.Find(countries[j]);
             // Sends one more than the defender holds; 7 defenders means 8 attackers, the least
             // that can outnumber them.
-            GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(myLand, myLand.GetComponent<LandObject>(),  cgoj, cgoj.GetComponent<LandObject>(), true, minSoldierCount + 1);
+            GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(myLand, myLand.GetComponent<LandObject>(),  targetCountry, targetCountry.GetComponent<LandObject>(), true, minSoldierCount + 1);
             isAttacking[landNumb,j] = true;
         }
     }
@@ -310,11 +309,11 @@ public class AiController : MonoBehaviour {
         int searchFor = getRoadTowardMinDistEnemy(landNumb, myLand);
         if (searchFor < 0) return;
 
-        GameObject cgos = GameObject.Find(countries[searchFor]);
+        GameObject targetCountry = GameObject.Find(countries[searchFor]);
 
         // Moves the whole garrison one step along the shortest path to the nearest enemy, through
         // allied land.
-        GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(myLand, myLand.GetComponent<LandObject>(), cgos, cgos.GetComponent<LandObject>(), true, myLand.GetComponent<LandObject>().soldierCount );
+        GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(myLand, myLand.GetComponent<LandObject>(), targetCountry, targetCountry.GetComponent<LandObject>(), true, myLand.GetComponent<LandObject>().soldierCount );
         isAttacking[landNumb, searchFor] = true;       
     }
 
@@ -331,9 +330,9 @@ public class AiController : MonoBehaviour {
         {
             if (counter== landNumb) continue; //it means the country itself
             if (isAttacking[landNumb, counter]) continue; //it means country is under fight
-            GameObject gm = GameObject.Find(countries[counter]);
-            if ( myLand.GetComponent<LandObject>().landState != gm.GetComponent<LandObject>().landState
-                && gm.GetComponent<LandObject>().landState != LandState.neutral && distance[counter] < min)
+            GameObject country = GameObject.Find(countries[counter]);
+            if ( myLand.GetComponent<LandObject>().landState != country.GetComponent<LandObject>().landState
+                && country.GetComponent<LandObject>().landState != LandState.neutral && distance[counter] < min)
             {
                 min = distance[counter];
                 j = counter;
@@ -343,14 +342,14 @@ public class AiController : MonoBehaviour {
             return -2;
 
         //doing a reversed tree search - where does road tend to
-        int returnvValue = road[j];
+        int nextStep = road[j];
         int parent = road[j];
         while (parent != landNumb)
         {
-            returnvValue = parent;
+            nextStep = parent;
             parent = road[parent];
         }
-        return returnvValue;
+        return nextStep;
     }
 
     //AI situation 3 - country has no enemy neighbor - means that all are neutral or alliance - we need to find the closest one that country - and attack with number of our soldiers
@@ -363,26 +362,26 @@ public class AiController : MonoBehaviour {
         int minSoldierCount = 1000;
 
         int j = -1;
-        for (int irl = 0; irl < numberOfCountries; irl++)
+        for (int candidate = 0; candidate < numberOfCountries; candidate++)
         {
-            if (irl == landNumb) continue;
-            if (isAttacking[landNumb,irl]) continue;
-            if (G[landNumb, irl] == 1)
+            if (candidate == landNumb) continue;
+            if (isAttacking[landNumb,candidate]) continue;
+            if (G[landNumb, candidate] == 1)
             {
-                GameObject neighborCountry = GameObject.Find(countries[irl]);
+                GameObject neighborCountry = GameObject.Find(countries[candidate]);
                 //to avoid attacking toward my allaince, if only Landstate that is neutral is selected is ok
                 if ( neighborCountry.GetComponent<LandObject>().landState == LandState.neutral &&
                     neighborCountry.GetComponent<LandObject>().soldierCount < minSoldierCount)
                 {
                     minSoldierCount = neighborCountry.GetComponent<LandObject>().soldierCount;
-                    j = irl;
+                    j = candidate;
                 }
             }
         }
         if (myLand.GetComponent<LandObject>().soldierCount > minSoldierCount)
         {
-            GameObject cgoj = GameObject.Find(countries[j]);
-            GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(myLand, myLand.GetComponent<LandObject>(), cgoj, cgoj.GetComponent<LandObject>(), true, minSoldierCount + 1);
+            GameObject targetCountry = GameObject.Find(countries[j]);
+            GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(myLand, myLand.GetComponent<LandObject>(), targetCountry, targetCountry.GetComponent<LandObject>(), true, minSoldierCount + 1);
             isAttacking[landNumb, j] = true;
         }
     }
@@ -397,26 +396,26 @@ public class AiController : MonoBehaviour {
         int minSoldierCount = 1000;
 
         int j = -1;
-        for (int irl=0; irl < numberOfCountries; irl++)     // finding the weakest eney
+        for (int candidate=0; candidate < numberOfCountries; candidate++)     // finding the weakest eney
         {
-            if (irl == landNumb) continue;
-            if ( isAttacking[landNumb, irl]) continue;
-            if (G[landNumb, irl] == 1) {
-                GameObject neighborCountry = GameObject.Find(countries[irl]);
+            if (candidate == landNumb) continue;
+            if ( isAttacking[landNumb, candidate]) continue;
+            if (G[landNumb, candidate] == 1) {
+                GameObject neighborCountry = GameObject.Find(countries[candidate]);
                 //to avoid attacking toward my allaince or neutrals, only enemy lands are selected
                 if (neighborCountry.GetComponent<LandObject>().landState != LandState.neutral &&
                     neighborCountry.GetComponent<LandObject>().landState != myLand.GetComponent<LandObject>().landState && 
                     neighborCountry.GetComponent<LandObject>().soldierCount < minSoldierCount)
                 {
                     minSoldierCount = neighborCountry.GetComponent<LandObject>().soldierCount;
-                    j = irl;
+                    j = candidate;
                 }
             }
         }
         if (myLand.GetComponent<LandObject>().soldierCount > minSoldierCount)
         {
-            GameObject cgoj = GameObject.Find(countries[j]);
-            GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(myLand, myLand.GetComponent<LandObject>(), cgoj, cgoj.GetComponent<LandObject>(), true, minSoldierCount + 1);
+            GameObject targetCountry = GameObject.Find(countries[j]);
+            GameObject.Find("Main Camera").GetComponent<GameLogic>().CheckForAction(myLand, myLand.GetComponent<LandObject>(), targetCountry, targetCountry.GetComponent<LandObject>(), true, minSoldierCount + 1);
             isAttacking[landNumb, j] = true;
         }
     }
