@@ -51,13 +51,13 @@ public class LandUpgradeManager : MonoBehaviour
     {
         if (landUpgradesDisablerbutton != null && landUpgradesPanel != null)
         {
-            var tutorilPanel = GameObject.Find("TutorialPanel");
-            if (tutorilPanel && tutorilPanel.GetComponent<TutorialPanelController>().hintIsActive
+            var tutorialPanel = GameObject.Find("TutorialPanel");
+            if (tutorialPanel && tutorialPanel.GetComponent<TutorialPanelController>().hintIsActive
                 && GameInfo.tutorialInProgress != TutorialInProgress.completed)
             {
                 // Opening the panel counts as acting on a hint that is being shown, so it is
                 // dismissed here.
-                tutorilPanel.GetComponent<TutorialPanelController>().DismissCurrnetHint();
+                tutorialPanel.GetComponent<TutorialPanelController>().DismissCurrnetHint();
             }
             // Must be set before CheckForTreasuryUpdates at the end, which returns early while
             // this is false.
@@ -159,12 +159,12 @@ public class LandUpgradeManager : MonoBehaviour
         {
             return false;
         }
-        int goldUpgradePrice = goldSpeedUpgrader.getLvl(); //This is used from price array, as index. I stored prices lvl+1 that an upgrader is currently at.
+        int goldPriceIndex = goldSpeedUpgrader.getLvl(); //This is used from price array, as index. I stored prices lvl+1 that an upgrader is currently at.
 
         int treasuryBalance = Treasury.getGold(landState);
         // Paying exactly the full balance is allowed: 50 gold against a price of 50 leaves 0,
         // which passes.
-        if (treasuryBalance - GameInfo.goldPrices[goldUpgradePrice] < 0)
+        if (treasuryBalance - GameInfo.goldPrices[goldPriceIndex] < 0)
         {
             return false;
         }
@@ -180,13 +180,13 @@ public class LandUpgradeManager : MonoBehaviour
         string landState = landObject.landState.ToString();
         // The level is read before upgrading, so price and gain both come from the level being
         // left. For example at level 0 it pays goldPrices[0] and gains goldSpeedGain[0].
-        int goldUpgradePrice = goldSpeedUpgrader.getLvl();
+        int goldPriceIndex = goldSpeedUpgrader.getLvl();
         if (CanUpgradeGoldSpeed())
         {
             // Gold is taken before upgrading; the gain array must have at least as many entries as
             // the price array.
-            Treasury.decreaseGold(landState, GameInfo.goldPrices[goldUpgradePrice]);
-            goldSpeedUpgrader.upgrade(GameInfo.goldSpeedGain[goldUpgradePrice]);
+            Treasury.decreaseGold(landState, GameInfo.goldPrices[goldPriceIndex]);
+            goldSpeedUpgrader.upgrade(GameInfo.goldSpeedGain[goldPriceIndex]);
 
             if (landObject.landState == LandState.player)
             {
@@ -200,12 +200,12 @@ public class LandUpgradeManager : MonoBehaviour
                 Analytics.LogEvent("EnemyUpgrade", "GoldUpgrade", string.Empty);
             }
 
-            GameObject tutorilPanel = GameObject.Find("TutorialPanel");
-            if (tutorilPanel && tutorilPanel.GetComponent<TutorialPanelController>().hintIsActive
+            GameObject tutorialPanel = GameObject.Find("TutorialPanel");
+            if (tutorialPanel && tutorialPanel.GetComponent<TutorialPanelController>().hintIsActive
                 && GameInfo.tutorialInProgress != TutorialInProgress.completed)
             {
-                tutorilPanel.GetComponent<TutorialPanelController>().hasUpgradedGold = true;
-                tutorilPanel.GetComponent<TutorialPanelController>().DismissCurrnetHint();
+                tutorialPanel.GetComponent<TutorialPanelController>().hasUpgradedGold = true;
+                tutorialPanel.GetComponent<TutorialPanelController>().DismissCurrnetHint();
             }
 
             // The land keeps its own copy of the rate, so it is copied back after every upgrade.
@@ -225,10 +225,10 @@ public class LandUpgradeManager : MonoBehaviour
         {
             return false;
         }
-        int soldierSpeedUpgradePrice = soldierSpeedUpgrader.getLvl();
+        int soldierSpeedPriceIndex = soldierSpeedUpgrader.getLvl();
 
         int treasuryBalance = Treasury.getGold(landState);
-        if (treasuryBalance - GameInfo.soldierSpeedPrices[soldierSpeedUpgradePrice] < 0)
+        if (treasuryBalance - GameInfo.soldierSpeedPrices[soldierSpeedPriceIndex] < 0)
         {
             return false;
         }
@@ -240,11 +240,11 @@ public class LandUpgradeManager : MonoBehaviour
     {
         string landState = landObject.landState.ToString();
         // Read before the upgrade so price and gain use the current level.
-        int soldierSpeedUpgradePrice = soldierSpeedUpgrader.getLvl();
+        int soldierSpeedPriceIndex = soldierSpeedUpgrader.getLvl();
         if (CanUpgradeSoldierSpeed())
         {
-            Treasury.decreaseGold(landState, GameInfo.soldierSpeedPrices[soldierSpeedUpgradePrice]);
-            soldierSpeedUpgrader.upgrade(GameInfo.soldierSpeedGain[soldierSpeedUpgradePrice]);
+            Treasury.decreaseGold(landState, GameInfo.soldierSpeedPrices[soldierSpeedPriceIndex]);
+            soldierSpeedUpgrader.upgrade(GameInfo.soldierSpeedGain[soldierSpeedPriceIndex]);
 
             if (landObject.landState == LandState.player)
             {
@@ -257,12 +257,12 @@ public class LandUpgradeManager : MonoBehaviour
                 Analytics.LogEvent("EnemyUpgrade", "SoldierUpgrade", string.Empty);
             }
 
-            GameObject tutorilPanel = GameObject.Find("TutorialPanel");
-            if (tutorilPanel && tutorilPanel.GetComponent<TutorialPanelController>().hintIsActive
+            GameObject tutorialPanel = GameObject.Find("TutorialPanel");
+            if (tutorialPanel && tutorialPanel.GetComponent<TutorialPanelController>().hintIsActive
                 && GameInfo.tutorialInProgress != TutorialInProgress.completed)
             {
-                tutorilPanel.GetComponent<TutorialPanelController>().hasUpgradedSoldier = true;
-                tutorilPanel.GetComponent<TutorialPanelController>().DismissCurrnetHint();
+                tutorialPanel.GetComponent<TutorialPanelController>().hasUpgradedSoldier = true;
+                tutorialPanel.GetComponent<TutorialPanelController>().DismissCurrnetHint();
             }
 
             landObject.soldierFillRatePerSecond = soldierSpeedUpgrader.getCurrentValue();
@@ -281,10 +281,10 @@ public class LandUpgradeManager : MonoBehaviour
         {
             return false;
         }
-        int capacityUpgradePrice = capacityUpgrader.getLvl();
+        int capacityPriceIndex = capacityUpgrader.getLvl();
 
         int treasuryBalance = Treasury.getGold(landState);
-        if (treasuryBalance - GameInfo.capacityPrices[capacityUpgradePrice] < 0)
+        if (treasuryBalance - GameInfo.capacityPrices[capacityPriceIndex] < 0)
         {
             return false;
         }
@@ -295,12 +295,12 @@ public class LandUpgradeManager : MonoBehaviour
     public void UpgradeCapacity()
     {
         string landState = landObject.landState.ToString();
-        int capacityUpgradePrice = capacityUpgrader.getLvl();
+        int capacityPriceIndex = capacityUpgrader.getLvl();
         if (CanUpgradeCapacity())
         {
-            Treasury.decreaseGold(landState, GameInfo.capacityPrices[capacityUpgradePrice]);
+            Treasury.decreaseGold(landState, GameInfo.capacityPrices[capacityPriceIndex]);
             // Unlike gold and soldier upgrades, this one does not update the tutorial panel.
-            capacityUpgrader.upgrade(GameInfo.capacityGain[capacityUpgradePrice]);
+            capacityUpgrader.upgrade(GameInfo.capacityGain[capacityPriceIndex]);
 
             if (landObject.landState == LandState.player)
             {
