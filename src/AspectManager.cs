@@ -27,7 +27,7 @@ public class AspectManager : MonoBehaviour
 		Camera cam = GetComponent<Camera> ();
 
 		//Get the window's aspect ratio
-		float ratio = (float) Screen.width / (float) Screen.height;
+		float ratio = (float) Screen.width / Screen.height;
 
 		// This value is never used.
 		float slope = (maxScreenRatio - minScreenRatio) / (maxScreenSize - minScreenSize);
@@ -47,7 +47,7 @@ public class AspectManager : MonoBehaviour
 		float targetAspect = targetWidth /targetHeight;
 
 		//Get the window's aspect ratio
-		float windowAspect = (float)Screen.width / (float)Screen.height;
+		float windowAspect = (float)Screen.width / Screen.height;
 
 		//Get the scale values we need for the width and height.
 		float scaleheight = windowAspect / targetAspect;

@@ -161,7 +161,7 @@ public class LandController : MonoBehaviour
 
                 string targetTreasury = landObject.landState.ToString();
                 Treasury.addGold(targetTreasury, integeredValue);
-                goldAccumulator = 0f; ;
+                goldAccumulator = 0f;
                 goldAccumulator += remainder + landObject.upgradeManager.goldSpeedUpgrader.getCurrentValue() / coefficient;
             }
         }
