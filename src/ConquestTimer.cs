@@ -74,8 +74,8 @@ public class ConquestTimer : MonoBehaviour
         // resumes.
         float t = Time.time - startTime;
 
-        int m = Mathf.FloorToInt(t / 60.0f);    // Let us calculate minute value of it
-        int s = Mathf.FloorToInt(t % 60.0f);    // Let us calculate second value of it
+        int m = Mathf.FloorToInt(t / conquestMinute);    // Let us calculate minute value of it
+        int s = Mathf.FloorToInt(t % conquestMinute);    // Let us calculate second value of it
         if (timerEnabled) // it blocks the timer - for example when some country is selected it stops
         {
             // m and s rebuild the elapsed whole seconds; 2 minutes 5 seconds is 125.

@@ -228,44 +228,44 @@ public static class GameInfo
 				sl == SystemLanguage.ChineseSimplified ||
 				sl == SystemLanguage.ChineseTraditional)
 			{
-				LanguageModeIndex = 4;
+				LanguageModeIndex = (int)LanguageMode.zh_hk;
 			}
 			else if (sl == SystemLanguage.Turkish)
 			{
-				LanguageModeIndex = 5;
+				LanguageModeIndex = (int)LanguageMode.tr_tr;
 			}
 			else if (sl == SystemLanguage.German)
 			{
-				LanguageModeIndex = 6;
+				LanguageModeIndex = (int)LanguageMode.de_de;
 			}
 			else if (sl == SystemLanguage.English)
 			{
-				LanguageModeIndex = 8; ;
+				LanguageModeIndex = (int)LanguageMode.en_us;
 			}
 			else if (sl == SystemLanguage.Spanish)
 			{
-				LanguageModeIndex = 3;
+				LanguageModeIndex = (int)LanguageMode.es_es;
 			}
 			else if (sl == SystemLanguage.French)
 			{
-				LanguageModeIndex = 2;
+				LanguageModeIndex = (int)LanguageMode.fr_fr;
 			}
 			else if (sl == SystemLanguage.Portuguese)
 			{
-				LanguageModeIndex = 1;
+				LanguageModeIndex = (int)LanguageMode.pt_pt;
 			}
 			else if (sl == SystemLanguage.Russian)
 			{
-				LanguageModeIndex = 0;
+				LanguageModeIndex = (int)LanguageMode.ru_ru;
 			}
 			else if (sl == SystemLanguage.Unknown)
 			{
 				// Unknown and unlisted languages fall back to index 8, which is en_us.
-				LanguageModeIndex = 8;
+				LanguageModeIndex = (int)LanguageMode.en_us;
 			}
 			else
 			{
-				LanguageModeIndex = 8;
+				LanguageModeIndex = (int)LanguageMode.en_us;
 			}
 
 			ChangeLanguage(LanguageModeIndex);
@@ -288,7 +288,7 @@ public static class GameInfo
 		}
 		else
 		{
-			LanguageModeIndex = 8; ;
+			LanguageModeIndex = (int)LanguageMode.en_us;
 		}
 
 		return LanguageModeIndex;
