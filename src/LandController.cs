@@ -269,11 +269,11 @@ public class LandController : MonoBehaviour
         // units.
         float ms = 0;
         
-        GameObject tp = GameObject.Find("TutorialPanel");
+        GameObject tutorialPanel = GameObject.Find("TutorialPanel");
 
-        if(tp && tp.GetComponent<TutorialPanelController>().hintIsActive && GameInfo.tutorialInProgress != TutorialInProgress.completed)
+        if(tutorialPanel && tutorialPanel.GetComponent<TutorialPanelController>().hintIsActive && GameInfo.tutorialInProgress != TutorialInProgress.completed)
         {
-            tp.GetComponent<TutorialPanelController>().DismissCurrnetHint();
+            tutorialPanel.GetComponent<TutorialPanelController>().DismissCurrnetHint();
         }
 
         GameObject deffenderLand = (GameObject)marchParams[0];
